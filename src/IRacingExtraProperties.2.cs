@@ -1,8 +1,6 @@
 #region Namespace References
-	using SimHubInfo;
 	using SimHub.Plugins;
 	using GameReaderCommon;
-	using RSCBase;
 
 	using System;
 	using System.Collections.Generic;
@@ -2472,6 +2470,9 @@ namespace Zenmetix.iRacingExtraProperties
 							lBDriver_PositionInClassDisplayed[i] = leaderboardPositionInClassDisplayed[carIdx];
 							lBDriver_StintLength[i] = leaderboardStintLength[carIdx];
 							lBDriver_ClubName[i] = leaderboardClubName[carIdx];
+							lBDriver_TeamName[i] = leaderboardTeamName[carIdx];
+							lBDriver_AbbrevName[i] = leaderboardAbbrevName[carIdx];
+							lBDriver_Initials[i] = leaderboardInitials[carIdx];
 							lBDriver_LapDifference[i] = leaderboardLapDifference[carIdx];
 							lBDriver_CurrentLap[i] = leaderboardCurrentLap[carIdx];
 							//Static values On Req
@@ -2526,6 +2527,9 @@ namespace Zenmetix.iRacingExtraProperties
 							lBClass_PositionInClassDisplayed[i] = leaderboardPositionInClassDisplayed[carIdx];
 							lBClass_StintLength[i] = leaderboardStintLength[carIdx];
 							lBClass_ClubName[i] = leaderboardClubName[carIdx];
+							lBClass_TeamName[i] = leaderboardTeamName[carIdx];
+							lBClass_AbbrevName[i] = leaderboardAbbrevName[carIdx];
+							lBClass_Initials[i] = leaderboardInitials[carIdx];
 							//Static values On Req
 							lBClass_DeltaToBest[i] = leaderboardDeltaToBest[carIdx];
 							lBClass_PositionInClassGain[i] = leaderboardPositionInClassGain[carIdx];

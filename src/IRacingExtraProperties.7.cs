@@ -7,16 +7,13 @@ using System.Windows;
 using GameReaderCommon;
 using SimHub.Plugins;
 using System.Windows.Controls;
-using iRacingReader.iRacingSDK;
 using System.Net.NetworkInformation;
-using SimHub.Plugins.Styles;
 using System.Windows.Resources;
 using Brushes = System.Windows.Media.Brushes;
 using System.Runtime;
 using System.Timers;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using static Zenmetix.iRacingExtraProperties.RSCUtils;
 using Color = System.Windows.Media.Color;
 
 namespace Zenmetix.iRacingExtraProperties
@@ -272,6 +269,15 @@ namespace Zenmetix.iRacingExtraProperties
         /// </summary>
         List<int> enabledPages = new List<int>() { };
 
+        /// <summary>
+        /// True at start, so the first frame pushes the settings, builds the page list and pushes
+        /// the toggles once; the settings screen sets the first two again after a change.
+        /// </summary>
+        internal bool updateSettingsGeneric = true;
+        internal bool updatePageList = true;
+        bool pushSettingsGenericOnce = true;
+        bool updateWheelImage = true;
+
         // spatial gap variable
         readonly Dictionary<int, double?> driverAhead_Distance = new Dictionary<int, double?>() { };
         readonly Dictionary<int, double?> driverBehind_Distance = new Dictionary<int, double?>() { };
@@ -368,6 +374,11 @@ namespace Zenmetix.iRacingExtraProperties
         double? distanceToPitEntry = null;
         double? distanceToPitExit = null;
         bool loadedPitDistances = false;
+        /// <summary>
+        /// Learned pit entry and exit points per track name, as lap distance fractions.
+        /// </summary>
+        Dictionary<string, double> pitEntryTrkPct = new Dictionary<string, double>();
+        Dictionary<string, double> pitExitTrkPct = new Dictionary<string, double>();
         /// <summary>
         /// Pit entry and exit track percentages are kept in JSON files next to the SimHub install,
         /// so they persist across sessions.

@@ -16,7 +16,7 @@ namespace Zenmetix.iRacingExtraProperties {
     [PluginName("iRacing Extra Properties")]
     public class iRacingExtraProperties : IPlugin, IDataPlugin, IWPFSettings {
         public PluginManager PluginManager { get; set; }
-        public iRacingExtraPropertiesSettings Settings;
+        public IRacingExtraPropertiesSettings Settings;
 
         /// <summary>
         /// Idle state has the release counter one step away from the push counter. Equal values
@@ -303,7 +303,7 @@ namespace Zenmetix.iRacingExtraProperties {
             pluginManager.GameStateChanged += PluginManager_GameStateChanged;
             SimHub.Logging.Current.Info("Starting plugin");
 
-            Settings = this.ReadCommonSettings("GeneralSettings", () => new iRacingExtraPropertiesSettings());
+            Settings = this.ReadCommonSettings("GeneralSettings", () => new IRacingExtraPropertiesSettings());
 
             pluginManager.AddProperty("PluginRunning", GetType(), true);
             pluginManager.AddProperty("UniversalSimHubDashforiRacing_CurrentVersion", GetType(), "1.54");
