@@ -1080,7 +1080,7 @@ namespace Zenmetix.iRacingExtraProperties
 					}
 
 
-					Stopwatch_Start(20);
+					Stopwatch_Stop(20);
 
 				}
 
@@ -2116,8 +2116,7 @@ namespace Zenmetix.iRacingExtraProperties
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayer", this.GetType(), nonRelativeGapToPLayerBehind00);
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayerColor", this.GetType(), nonRelativeGapToPlayerColorBehind00);
 
-						// This block calls Stopwatch_Start at its end, not Stopwatch_Stop.
-						Stopwatch_Start(43);
+						Stopwatch_Stop(43);
 					}
 					#endregion
 					#region driverData1FPS5
@@ -2227,7 +2226,7 @@ namespace Zenmetix.iRacingExtraProperties
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_TeamName", this.GetType(), nonRelativeTeamNameBehind00);
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_AbbrevName", this.GetType(), nonRelativeAbbrevNameBehind00);
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_Initials", this.GetType(), nonRelativeInitialsBehind00);
-						Stopwatch_Start(44);
+						Stopwatch_Stop(44);
 					}
 					#endregion
 

@@ -271,6 +271,7 @@ public class JobTests : PluginTest
         Play(Race.Frame());
         host.End();
         Assert.Contains("Zenmetix.iRacingExtraProperties - Section:            dataUpdate", Output.ToString());
+        Assert.Contains("Zenmetix.iRacingExtraProperties - Section:            5FPS - Push To Pass", Output.ToString());
         Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginsData", "Common", "IRacingExtraProperties.GeneralSettings.json")));
     }
 
