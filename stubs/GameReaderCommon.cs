@@ -75,14 +75,12 @@ namespace GameReaderCommon
 
     public static class Extensions
     {
-        // A lap time as a dash shows it: 83.456 s gives "1:23.456", 3725.5 s "1:02:05.500".
-        // A zero time (no lap yet) gives "" unless emptyWhenZero is false.
+        // A lap time as a dash shows it: 83.456 s gives "1:23.456". A zero time (no lap yet)
+        // gives "" unless emptyWhenZero is false.
         public static string ToShortForm(this TimeSpan time, bool emptyWhenZero = true)
         {
             if (emptyWhenZero && time == TimeSpan.Zero) return "";
-            string sign = time < TimeSpan.Zero ? "-" : "";
-            time = time.Duration();
-            return sign + (time.TotalHours >= 1 ? $"{(int)time.TotalHours}:{time:mm\\:ss\\.fff}" : $"{time.Minutes}:{time:ss\\.fff}");
+            return $"{(int)time.TotalMinutes}:{time:ss\\.fff}";
         }
     }
 }

@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 
 namespace SimHub.Plugins
 {
-    public enum SupportStatus { Unknown, Supported, NotSupported }
+    public enum SupportStatus { Unknown }
 
     public interface IPlugin
     {
