@@ -89,10 +89,7 @@ namespace Zenmetix.iRacingExtraProperties
 				pluginManager.SetPropertyValue("USDFINextScreenActionName", this.GetType(), ssSummaryNextScreen);
 				string ssSummaryPreviousScreen = Settings.USDFIDevice_1 ? "GraphicalDashPlugin.USBD480_PreviousScreen" : Settings.USDFIDevice_2 ? "GraphicalDashPlugin.VOCORE_PreviousScreen" : "GraphicalDashPlugin.PreviousScreen";
 				pluginManager.SetPropertyValue("USDFIPreviousScreenActionName", this.GetType(), ssSummaryPreviousScreen);
-				// fuelToAddMode is read here before the 1 FPS fuel block assigns it. The value
-				// pushed is therefore whatever was set on an earlier frame, or the field's initial
-				// value on the first push.
-				pluginManager.SetPropertyValue("FuelToAddMode", this.GetType(), fuelToAddMode);
+				pluginManager.SetPropertyValue("FuelToAddMode", this.GetType(), Settings.FuelToAddMode_0 ? 0 : 1);
 
 				int iOPLBFlagLights_Bool = Settings.IRacingOP_TrackInfoFlagLightsEnabled ? 1 : 0;
 				pluginManager.SetPropertyValue("iRacingOP_TrackInfoFlagLightsEnabled", this.GetType(), iOPLBFlagLights_Bool);
@@ -549,9 +546,13 @@ namespace Zenmetix.iRacingExtraProperties
 				if (sectorindexNew != sectorindexOld)
 				{
 					// The end of the old sector is also the start of the new one, so consecutive
-					// sectors meet with no gap and no overlap.
+					// sectors meet with no gap and no overlap. The first change only starts
+					// tracking, so no start is recorded for it.
 					sectorEndtime[sectorindexOld] = (newframeTime - timeOffest);
-					sectorStarttime[sectorindexNew] = sectorEndtime[sectorindexOld];
+					if (startTracking)
+					{
+						sectorStarttime[sectorindexNew] = sectorEndtime[sectorindexOld];
+					}
 
 					// Shift the 10-slot history one place older before slot 0 takes the sector
 					// just completed. The oldest entry, slot 9, is dropped.
@@ -905,18 +906,18 @@ namespace Zenmetix.iRacingExtraProperties
 				#region DriverAheadBehind Variables
 				Stopwatch_Start(15);
 
-				for (int i = 0; i < 1; i++)
+				for (int i = 0; i < 2; i++)
 				{
 					driverAhead_Distance[i] = 0;
 					driverBehind_Distance[i] = 0;
 				}
 
-				for (var i = 0; i < opponentsAhead.Count() && i < 1; i++)
+				for (var i = 0; i < opponentsAhead.Count() && i < 2; i++)
 				{
 					driverAhead_Distance[i] = opponentsAhead[i].RelativeDistanceToPlayer;
 				}
 
-				for (var i = 0; i < opponentsBehind.Count() && i < 1; i++)
+				for (var i = 0; i < opponentsBehind.Count() && i < 2; i++)
 				{
 					driverBehind_Distance[i] = opponentsBehind[i].RelativeDistanceToPlayer;
 				}
@@ -994,12 +995,11 @@ namespace Zenmetix.iRacingExtraProperties
 						if (data.NewData.IsInPitLane == 0 && opponents[i].IsConnected && !opponents[i].IsCarInPitLane && opponents[i].RelativeDistanceToPlayer <= -30 && opponents[i].RelativeDistanceToPlayer >= -500 && opponents[i].Speed <= 50 && (opponents[i].Speed + 50) <= data.NewData.SpeedKmh)
 						{
 							slowCarAhead = true;
-							// stoppedCarAhead reflects the last qualifying car checked in the
-							// loop, not the closest one.
-							stoppedCarAhead = opponents[i].Speed <= 5 ? true : false;
-							// Keeps the smallest qualifying distance. The distances are negative,
-							// so "smaller" means further ahead.
-							slowCarAheadDistance = slowCarAheadDistance == null || opponents[i].RelativeDistanceToPlayer < slowCarAheadDistance ? opponents[i].RelativeDistanceToPlayer : slowCarAheadDistance;
+							// stoppedCarAhead is true when any qualifying car is stopped.
+							stoppedCarAhead = stoppedCarAhead || opponents[i].Speed <= 5;
+							// Keeps the nearest qualifying distance. The distances are negative,
+							// so the largest is the nearest.
+							slowCarAheadDistance = slowCarAheadDistance == null || opponents[i].RelativeDistanceToPlayer > slowCarAheadDistance ? opponents[i].RelativeDistanceToPlayer : slowCarAheadDistance;
 						}
 					}
 					if (slowCarAhead != slowCarAheadOld)
@@ -1914,7 +1914,7 @@ namespace Zenmetix.iRacingExtraProperties
 							leaderboardGapToLeaderString[carIdx] = (gapToLeader > 1 ? string.Format("{0:0.0}", gapToLeader) + "L" : string.Format("{0:0.0}", leaderboardGapToLeader[carIdx]));
 							// Adds whole laps × class lap estimate to give a gap that keeps
 							// increasing. Intervals are taken from it.
-							leaderboardNonRelativeGapToLeader[carIdx] = (gapToLeader > 1) ? Math.Round(Convert.ToDouble(gapToLeader), 0) * myClassEstLap + leaderboardGapToLeader[carIdx] : leaderboardGapToLeader[carIdx];
+							leaderboardNonRelativeGapToLeader[carIdx] = (gapToLeader > 1) ? Math.Floor(Convert.ToDouble(gapToLeader)) * leaderboardCarClassEstLapTime[carIdx] + leaderboardGapToLeader[carIdx] : leaderboardGapToLeader[carIdx];
 						}
 						if (useLivePosition && leaderboardPositionInClass[carIdx] > 1)
 						{
@@ -2096,10 +2096,8 @@ namespace Zenmetix.iRacingExtraProperties
 						if (myPositionInClass > 1 && orderedLivePosition_MyClassList.Count >= myPositionInClass)
 						{
 							nonRelativeGapToPLayerAhead00 = leaderboardInterval[myCarIdx];
-							// Ahead and behind share the same Increased/Decreased keys, so each
-							// second call sees the first call's value.
-							bool increased = Increased(("nonrelativeBehindGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
-							bool decreased = Decreased(("nonrelativeBehindGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
+							bool increased = Increased(("nonrelativeAheadGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
+							bool decreased = Decreased(("nonrelativeAheadGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
 							nonRelativeGapToPlayerColorAhead00 = (!myPositionChanged && decreased) ? "#FF00c702" : (!myPositionInClassChanged && increased) ? "#FFB40800" : "Transparent";
 						}
 						if (myPositionInClass < opponentsClass.Count && orderedLivePosition_MyClassList.Count > myPositionInClass)
@@ -2431,8 +2429,6 @@ namespace Zenmetix.iRacingExtraProperties
 						lBSLB_Interval[dispPosition] = leaderboardInterval[carIdx];
 					}
 
-					updateSLBSlowPropDictionnaries = false;
-					updateSLBFastPropDictionnaries = false;
 					RLBCurrentopponentsAheadCarIdx = leaderboardClassToggleRelative ? opponentsAheadCarIdx : opponentsAheadInClassCarIdx;
 					RLBCurrentopponentsBehindCarIdx = leaderboardClassToggleRelative ? opponentsBehindCarIdx : opponentsBehindInClassCarIdx;
 
@@ -2450,7 +2446,7 @@ namespace Zenmetix.iRacingExtraProperties
 							carIdx = opponentsCarIdx[i];
 						}
 
-						if (run1FPS)
+						if (updateSLBSlowPropDictionnaries)
 						{
 							//StaticValues
 							lBDriver_ClassColor[i] = leaderboardClassColor[carIdx];
@@ -2507,7 +2503,7 @@ namespace Zenmetix.iRacingExtraProperties
 							carIdx = opponentsInClassCarIdx[i];
 						}
 
-						if (run1FPS)
+						if (updateSLBSlowPropDictionnaries)
 						{
 							//StaticValues
 							lBClass_ClassColor[i] = leaderboardClassColor[carIdx];
@@ -2548,6 +2544,8 @@ namespace Zenmetix.iRacingExtraProperties
 						lBClass_GapToLeaderString[i] = leaderboardGapToLeaderString[carIdx];
 						lBClass_Interval[i] = leaderboardInterval[carIdx];
 					}
+					updateSLBSlowPropDictionnaries = false;
+					updateSLBFastPropDictionnaries = false;
 				}
 				Stopwatch_Stop(49);
 				#endregion

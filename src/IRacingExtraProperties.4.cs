@@ -156,6 +156,7 @@ namespace Zenmetix.iRacingExtraProperties
 			pluginManager.AddProperty("iRacing_Player_iRating", this.GetType(), 0, null);
 			pluginManager.AddProperty("iRacing_Player_ClubName", this.GetType(), "", null);
 			pluginManager.AddProperty("iRacing_Player_ClassColor", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_Player_ClassName", this.GetType(), "", null);
 			pluginManager.AddProperty("iRacing_Player_LicenceColor", this.GetType(), "", null);
 			pluginManager.AddProperty("iRacing_Player_LicenceString", this.GetType(), "R 0.0k", null);
 			pluginManager.AddProperty("iRacing_Player_LicenceTextColor", this.GetType(), "Black", null);
@@ -165,6 +166,8 @@ namespace Zenmetix.iRacingExtraProperties
 			pluginManager.AddProperty("iRacing_Player_CurrentLapIsClean", this.GetType(), true);
 			pluginManager.AddProperty("iRacing_Player_CarNumber", this.GetType(), "", null);
 			pluginManager.AddProperty("iRacing_Player_CarLogoPath", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_Player_TeamName", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_Player_AbbrevName", this.GetType(), "", null);
 
 			//Class
 			pluginManager.AddProperty("iRacing_Class_SOF", this.GetType(), 0, null);
@@ -178,6 +181,9 @@ namespace Zenmetix.iRacingExtraProperties
 			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_LastLapTime", this.GetType(), new TimeSpan(0, 0, 0));
 			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_ClassColor", this.GetType(), "#FF33ceff");
 			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_Name", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_TeamName", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_AbbrevName", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_Initials", this.GetType(), "", null);
 			// The gap change starts at zero and reads as "no change" until a lap has been
 			// compared.
 			pluginManager.AddProperty("iRacing_NonRelativeDriverAheadInClass_00_GapChangeLastLap", this.GetType(), 0.0);
@@ -193,6 +199,9 @@ namespace Zenmetix.iRacingExtraProperties
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_LastLapTime", this.GetType(), new TimeSpan(0, 0, 0));
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_ClassColor", this.GetType(), "#FF33ceff");
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_Name", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_TeamName", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_AbbrevName", this.GetType(), "", null);
+			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_Initials", this.GetType(), "", null);
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_GapChangeLastLap", this.GetType(), 0);
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_LicenceColor", this.GetType(), "#FF8800A0");
 			pluginManager.AddProperty("iRacing_NonRelativeDriverBehindInClass_00_LicenceString", this.GetType(), "R 0.0k", null);

@@ -219,10 +219,11 @@ namespace Zenmetix.iRacingExtraProperties
                 // "Blue", -0.6 gives "Red", and 0.3 gives "Transparent". A null lap difference
                 // fails both comparisons and gives "Transparent".
                 pluginManager.AttachDelegate("RLB_Ahead_LineColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => leaderboardLapDifference[RLBCurrentopponentsAheadCarIdx[j]] >= 0.5 ? "Blue" : (leaderboardLapDifference[RLBCurrentopponentsAheadCarIdx[j]] <= -0.5 ? "Red" : "Transparent")), isCalculatedProperty: hideHiddenProps);
-                // The relative gap uses slot j directly, not a car index, so
-                // relativeAheadGapToPlayer is ordered by slot. A null gap is shown as "0.0".
-                pluginManager.AttachDelegate("RLB_Ahead_RelativeGapToPlayer_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => Convert.ToDouble(relativeAheadGapToPlayer[j]).ToString("0.0")), isCalculatedProperty: hideHiddenProps);
-                pluginManager.AttachDelegate("RLB_Ahead_RelativeGapToPlayerColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => relativeAheadGapToPlayerColor[j]), isCalculatedProperty: hideHiddenProps);
+                // The relative gap uses slot j directly, not a car index, so the gap arrays are
+                // ordered by slot. Like the names, they follow the class toggle: the in-class
+                // arrays when it is off. A null gap is shown as "0.0".
+                pluginManager.AttachDelegate("RLB_Ahead_RelativeGapToPlayer_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => Convert.ToDouble(leaderboardClassToggleRelative ? relativeAheadGapToPlayer[j] : relativeAheadInClassGapToPlayer[j]).ToString("0.0")), isCalculatedProperty: hideHiddenProps);
+                pluginManager.AttachDelegate("RLB_Ahead_RelativeGapToPlayerColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => leaderboardClassToggleRelative ? relativeAheadGapToPlayerColor[j] : relativeAheadInClassGapToPlayerColor[j]), isCalculatedProperty: hideHiddenProps);
 
                 // The behind rows mirror the ahead rows field by field, but read
                 // RLBCurrentopponentsBehindCarIdx and the behind gap arrays.
@@ -240,8 +241,8 @@ namespace Zenmetix.iRacingExtraProperties
                 // gives "Blue", at least half a lap behind gives "Red", and anything else,
                 // including null, gives "Transparent".
                 pluginManager.AttachDelegate("RLB_Behind_LineColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => leaderboardLapDifference[RLBCurrentopponentsBehindCarIdx[j]] >= 0.5 ? "Blue" : (leaderboardLapDifference[RLBCurrentopponentsBehindCarIdx[j]] <= -0.5 ? "Red" : "Transparent")), isCalculatedProperty: hideHiddenProps);
-                pluginManager.AttachDelegate("RLB_Behind_RelativeGapToPlayer_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => Convert.ToDouble(relativeBehindGapToPlayer[j]).ToString("0.0")), isCalculatedProperty: hideHiddenProps);
-                pluginManager.AttachDelegate("RLB_Behind_RelativeGapToPlayerColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => relativeBehindGapToPlayerColor[j]), isCalculatedProperty: hideHiddenProps);
+                pluginManager.AttachDelegate("RLB_Behind_RelativeGapToPlayer_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => Convert.ToDouble(leaderboardClassToggleRelative ? relativeBehindGapToPlayer[j] : relativeBehindInClassGapToPlayer[j]).ToString("0.0")), isCalculatedProperty: hideHiddenProps);
+                pluginManager.AttachDelegate("RLB_Behind_RelativeGapToPlayerColor_" + (j + 1).ToString("00"), GetType(), new Func<string>(() => leaderboardClassToggleRelative ? relativeBehindGapToPlayerColor[j] : relativeBehindInClassGapToPlayerColor[j]), isCalculatedProperty: hideHiddenProps);
 
                 //Additional properties for use with Dash Templates.
                 pluginManager.AttachDelegate("iRacing_DriverAhead_" + j.ToString("00") + "_ClassColor", GetType(), new Func<string>(() => leaderboardClassColor[opponentsAheadCarIdx[j]]), isCalculatedProperty: false);

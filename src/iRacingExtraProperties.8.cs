@@ -177,14 +177,14 @@ namespace Zenmetix.iRacingExtraProperties {
                         pluginManager.SetPropertyValue("iRacing_Flags_AllActiveFlags", GetType(), flagsNew);
                         pluginManager.SetPropertyValue("iRacing_Flags_Checkered", GetType(), flagsNew.Contains("checkered"));
                         pluginManager.SetPropertyValue("iRacing_Flags_White", GetType(), flagsNew.Contains("white"));
-                        // Green counts only when "green" is at the very start of the flag text or
-                        // follows a leading space. The word boundary after it keeps "greenHeld"
-                        // from matching.
-                        pluginManager.SetPropertyValue("iRacing_Flags_Green", GetType(), Regex.IsMatch(flagsNew, @"(^\b)green(\b)") || Regex.IsMatch(flagsNew, @"(^\b) green(\b)"));
+                        // Green counts when "green" is at the very start of the flag text or
+                        // follows a space. The word boundary after it keeps "greenHeld" from
+                        // matching.
+                        pluginManager.SetPropertyValue("iRacing_Flags_Green", GetType(), Regex.IsMatch(flagsNew, @"(^\b)green(\b)") || Regex.IsMatch(flagsNew, @" green(\b)"));
                         // The trailing word boundary keeps "yellowWaving" from also setting the
                         // plain yellow flag.
                         pluginManager.SetPropertyValue("iRacing_Flags_Yellow", GetType(), Regex.IsMatch(flagsNew, @"yellow(\b)"));
-                        pluginManager.SetPropertyValue("iRacing_Flags_Red", GetType(), flagsNew.Contains("red"));
+                        pluginManager.SetPropertyValue("iRacing_Flags_Red", GetType(), Regex.IsMatch(flagsNew, @"(\b)red(\b)"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Blue", GetType(), flagsNew.Contains("blue"));
                         // The key includes a trailing space. It has to match exactly the name
                         // registered in Init and reset on game stop.

@@ -53,10 +53,11 @@ public class JobTests : PluginTest
         host.Plugin.Settings.WheelImageName = "Formula";
         host.Plugin.Settings.USDFIDevice_0 = false;
         host.Plugin.Settings.USDFIDevice_2 = true;
+        host.Plugin.Settings.FuelToAddMode_0 = false;
         Play(Race.Frame());
         Assert.Equal(66, V("iRacing_LeaderboardLayout_BackgroundOpacity"));
         Assert.Equal(1, V("USDFIDashTexture"));
-        Assert.Equal(0, V("FuelToAddMode"));
+        Assert.Equal(1, V("FuelToAddMode"));
         Assert.Equal("GraphicalDashPlugin.VOCORE_NextScreen", V("USDFINextScreenActionName"));
         Assert.Equal("library:Zenmetix\\Steering Wheels\\Formula.png", V("WheelImagePath"));
     }
@@ -116,6 +117,8 @@ public class JobTests : PluginTest
         Play("{'Telemetry': {'SessionTime': 632.0, 'LapDistPct': 0.34}}");
         // Each crossing is placed inside its frame by distance: 602 s - 1/12 of 2 s to 632 s - 1/32 of 30 s.
         Assert.Equal(29.228, ((TimeSpan)V("Sector_01_LastTime")).TotalSeconds, 2);
+        // The plugin joined in sector 3, so that partial sector gives no time.
+        Assert.Equal(TimeSpan.Zero, V("Sector_03_LastTime"));
         Assert.Equal(2, V("CurrentSector_Index"));
         Assert.Equal(1, V("PreviousSector_00_Index"));
     }
@@ -193,6 +196,15 @@ public class JobTests : PluginTest
         Assert.Equal(true, V("iRacing_SlowCarAhead"));
         Assert.Equal(false, V("iRacing_StoppedCarAhead"));
         Assert.Equal(-80, (double)V("iRacing_SlowStoppedCarAheadDistance"), 1);
+
+        // A stopped car listed before a nearer slow one: stopped, at the nearer distance.
+        Start();
+        frame = Race.Frame(cars: 3, player: 2);
+        frame["NewData"]["Opponents"][0]["Speed"] = 0;
+        frame["NewData"]["Opponents"][1]["Speed"] = 20;
+        Play(frame);
+        Assert.Equal(true, V("iRacing_StoppedCarAhead"));
+        Assert.Equal(-80, (double)V("iRacing_SlowStoppedCarAheadDistance"), 1);
     }
 
     [Fact]
@@ -209,7 +221,7 @@ public class JobTests : PluginTest
     [Fact]
     public void Small_player_values()
     {
-        var frame = Race.Frame();
+        var frame = Race.Frame(cars: 5, player: 2);
         frame["NewData"]["TrackName"] = "spa combined";
         frame["NewData"]["Handbrake"] = 10;
         frame["Telemetry"]["UnderPaceCar"] = true;
@@ -219,6 +231,8 @@ public class JobTests : PluginTest
         Assert.Equal(true, V("iRacing_HandbrakeInputVisible"));
         Assert.Equal(-80, (double)V("iRacing_DriverAhead_00_Distance"), 1);
         Assert.Equal(80, (double)V("iRacing_DriverBehind_00_Distance"), 1);
+        Assert.Equal(-160, (double)V("iRacing_DriverAhead_01_Distance"), 1);
+        Assert.Equal(160, (double)V("iRacing_DriverBehind_01_Distance"), 1);
         Wait(1100);
         Play("{'NewData': {'RoadTemperature': 32.5, 'AirTemperature': 19}}");
         Assert.Equal("+2.5", V("iRacing_TrackTemperatureChange"));
@@ -261,6 +275,8 @@ public class JobTests : PluginTest
         Assert.Equal("0", V("iRacing_FuelToAdd"));
         Assert.Equal(0, V("iRacing_Player_iRating"));
         Assert.Equal(0, V("iRacing_Class_SOF"));
+        Assert.Equal("", V("iRacing_Player_TeamName"));
+        Assert.Equal("", V("iRacing_NonRelativeDriverAheadInClass_00_TeamName"));
         Assert.Equal("", V("iRacing_Leaderboard_Driver_00_Name"));
     }
 

@@ -192,6 +192,57 @@ public class RuleTests : PluginTest
     }
 
     [Fact]
+    public void Two_class_race_lapped_interval_relative_in_class_gaps_and_non_relative_gap_colours()
+    {
+        // The other class (cars 0, 2, 4) laps in 100 s; its car 4 runs 2.53 laps behind car 0.
+        var frame = Race.Frame(cars: 6, player: 3, classes: 2);
+        foreach (var i in new[] { 0, 2, 4 })
+            frame["SessionData"]["DriverInfo"]["Drivers"][i]["CarClassEstLapTime"] = 100;
+        frame["NewData"]["Opponents"][4]["CurrentLap"] = 1;
+        frame["NewData"]["Opponents"][4]["TrackPositionPercent"] = 0.27;
+        frame["Telemetry"]["CarIdxLapDistPct"][4] = 0.27;
+        frame["Telemetry"]["CarIdxEstTime"][4] = 27;
+        Play(frame);
+        Wait(1100);
+        Play("{}");
+        // 2 whole laps of 100 s and 45 s into the lap, less car 2's 3.6 s.
+        Assert.Equal(241.4, (double)V("iRacing_Leaderboard_Driver_05_Interval"), 1);
+        // The relative shows the player's class: car 1 ahead and car 5 behind, 3.6 s each.
+        Assert.Equal("Driver 1", V("RLB_Ahead_Name_01"));
+        Assert.Equal("3.6", V("RLB_Ahead_RelativeGapToPlayer_01"));
+        Assert.Equal("-3.6", V("RLB_Behind_RelativeGapToPlayer_01"));
+
+        // Car 5 closes in while car 1 keeps its gap, once the player's first position change
+        // no longer hides the colours.
+        Wait(600);
+        frame["NewData"]["Opponents"][5]["TrackPositionPercent"] = 0.71;
+        frame["Telemetry"]["CarIdxLapDistPct"][5] = 0.71;
+        frame["Telemetry"]["CarIdxEstTime"][5] = 0.71 * 90;
+        Play(frame);
+        Assert.Equal("Transparent", V("iRacing_NonRelativeDriverAheadInClass_00_GapToPlayerColor"));
+        Assert.Equal("#FFB40800", V("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayerColor"));
+    }
+
+    [Fact]
+    public void Full_and_class_rows_follow_positions_worked_out_between_two_10_FPS_passes()
+    {
+        var frame = Race.Frame();
+        Play(frame);
+        // The player passes car 0 on a 10 FPS pass, a 1 FPS pass alone orders the cars again,
+        // and the next 10 FPS pass fills the rows.
+        Wait(960);
+        frame["NewData"]["Opponents"][1]["TrackPositionPercent"] = 0.82;
+        frame["Updates"] = 1;
+        Play(frame);
+        Wait(70);
+        Play("{}");
+        Wait(110);
+        Play("{}");
+        Assert.Equal("Driver 1", V("iRacing_Leaderboard_Driver_00_Name"));
+        Assert.Equal("Driver 1", V("iRacing_ClassLeaderboard_Driver_00_Name"));
+    }
+
+    [Fact]
     public void Short_leaderboard_keeps_the_top_five_and_a_window_around_a_player_below_P13()
     {
         host.Plugin.Settings.IRacingOP_LeaderboardDefaultPositionFocus_0 = false;
@@ -214,15 +265,27 @@ public class RuleTests : PluginTest
         Assert.Equal(1, V("USDFIDashCurrentPage"));
         Play("{'Inputs': ['ActionA']}");
         Assert.Equal(3, V("USDFIDashCurrentPage"));
+
+        // Another game stopped before the first iRacing frame.
+        Start();
+        Play("{'GameRunning': true}");
+        Play("{'GameRunning': false}");
+        Play(Race.Frame());
+        Play("{'Inputs': ['ActionA']}");
+        Assert.Equal(2, V("USDFIDashCurrentPage"));
     }
 
     [Fact]
-    public void Older_plugin_reads_green_only_as_the_first_flag_and_yellow_not_from_yellowWaving()
+    public void Older_plugin_reads_green_after_other_flags_red_as_a_word_and_yellow_not_from_yellowWaving()
     {
         Play(Race.Frame());
         Play("{'Telemetry': {'SessionFlags': 'white, green'}}");
         Assert.Equal(true, Old("iRacing_Flags_White"));
-        Assert.Equal(false, Old("iRacing_Flags_Green"));
+        Assert.Equal(true, Old("iRacing_Flags_Green"));
+        Play("{'Telemetry': {'SessionFlags': 'checkered'}}");
+        Assert.Equal(false, Old("iRacing_Flags_Red"));
+        Play("{'Telemetry': {'SessionFlags': 'red'}}");
+        Assert.Equal(true, Old("iRacing_Flags_Red"));
         Play("{'Telemetry': {'SessionFlags': 'green'}}");
         Assert.Equal(true, Old("iRacing_Flags_Green"));
         Play("{'Telemetry': {'SessionFlags': 'yellowWaving'}}");
