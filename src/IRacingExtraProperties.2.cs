@@ -346,9 +346,7 @@ namespace Zenmetix.iRacingExtraProperties
 					pluginManager.SetPropertyValue("iRacing_Flags_Yellow", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Isyellow"));
 					pluginManager.SetPropertyValue("iRacing_Flags_Red", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Isred"));
 					pluginManager.SetPropertyValue("iRacing_Flags_Blue", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Isblue"));
-					// The property name "iRacing_Flags_Debris " ends with a space. Dashboards must
-					// use the same spelled key.
-					pluginManager.SetPropertyValue("iRacing_Flags_Debris ", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Isdebris"));
+					pluginManager.SetPropertyValue("iRacing_Flags_Debris", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Isdebris"));
 					pluginManager.SetPropertyValue("iRacing_Flags_Crossed", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.Iscrossed"));
 					pluginManager.SetPropertyValue("iRacing_Flags_Yellowwaving", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.IsyellowWaving"));
 					pluginManager.SetPropertyValue("iRacing_Flags_Onelaptogreen", this.GetType(), (bool)pluginManager.GetPropertyValue("DataCorePlugin.GameRawData.Telemetry.SessionFlagsDetails.IsoneLapToGreen"));
@@ -823,11 +821,11 @@ namespace Zenmetix.iRacingExtraProperties
 				pitspeedlimitRaw = irData.SessionData.WeekendInfo.TrackPitSpeedLimit.Split(' ')[0];
 				pitspeedlimit = Math.Round(Convert.ToDouble(pitspeedlimitRaw), 2) - 2;
 
-				// This checks time0Pit for the sentinel but then seeds time0, the 0–100 start.
-				// time0Pit is only set once the car is stationary.
+				// 1000 is the sentinel for "not yet initialised", so the pit timestamps are
+				// seeded on the first pass.
 				if (time0Pit == 1000)
 				{
-					time0 = DateTime.Now.Ticks;
+					time0Pit = DateTime.Now.Ticks;
 					timePitSpeed = DateTime.Now.Ticks;
 					time0ToPitSpeed = 0;
 				}
@@ -1176,14 +1174,14 @@ namespace Zenmetix.iRacingExtraProperties
 						// SessionState 5 the last value is frozen.
 						lapsRemaining = sessionState == 5 ? lapsRemaining : Math.Round(sessionTimeRemain / myBestLapTimeSeconds + (data.NewData.CurrentLapTime.TotalSeconds / myBestLapTimeSeconds) + 0.5, 0);
 						totalLaps = Math.Round(data.NewData.CurrentLap + lapsRemaining, 2);
-						lapsRemainingFuelCalc = sessionState == 5 ? 1.0 - driverPitTrkPct : (sessionTimeRemain / myBestLapTimeSeconds + fuelMarginTimeSessionLaps);
+						lapsRemainingFuelCalc = sessionState == 5 ? 1.0 - myLapDistPct : (sessionTimeRemain / myBestLapTimeSeconds + fuelMarginTimeSessionLaps);
 					}
 					else
 					{
 						// In lap sessions, whole laps behind the leader are taken off the total.
-						// leaderboardLapDifference > 0 means the player is ahead of that car,
-						// which reduces the total.
-						totalLaps = data.NewData.TotalLaps - ((leaderboardLapDifference.ContainsKey(myCarIdx) ? (int)Math.Truncate(Convert.ToDecimal(leaderboardLapDifference[myCarIdx])) : 0));
+						// leaderboardLapDifference < 0 means the player is behind that car; the
+						// lowest one is the leader's, which reduces the total.
+						totalLaps = data.NewData.TotalLaps + ((leaderboardLapDifference.ContainsKey(myCarIdx) ? (int)Math.Truncate(Convert.ToDecimal(leaderboardLapDifference.Values.Min())) : 0));
 						lapsRemaining = totalLaps - data.NewData.CurrentLap;
 						lapsRemainingFuelCalc = totalLaps - data.NewData.CurrentLap - myLapDistPct + fuelMarginLapSessionLaps;
 					}

@@ -103,7 +103,7 @@ namespace Zenmetix.iRacingExtraProperties
 			pluginManager.AddProperty("iRacing_Flags_Yellow", this.GetType(), false.GetType(), null, hideHiddenProps);
 			pluginManager.AddProperty("iRacing_Flags_Red", this.GetType(), false.GetType(), null, hideHiddenProps);
 			pluginManager.AddProperty("iRacing_Flags_Blue", this.GetType(), false.GetType(), null, hideHiddenProps);
-			pluginManager.AddProperty("iRacing_Flags_Debris ", this.GetType(), false.GetType(), null, hideHiddenProps);
+			pluginManager.AddProperty("iRacing_Flags_Debris", this.GetType(), false.GetType(), null, hideHiddenProps);
 			pluginManager.AddProperty("iRacing_Flags_Crossed", this.GetType(), false.GetType(), null, hideHiddenProps);
 			pluginManager.AddProperty("iRacing_Flags_Yellowwaving", this.GetType(), false.GetType(), null, hideHiddenProps);
 			pluginManager.AddProperty("iRacing_Flags_Onelaptogreen", this.GetType(), false.GetType(), null, hideHiddenProps);

@@ -33,7 +33,7 @@ namespace Zenmetix.iRacingExtraProperties
                 lBSLB_GapChangeLastLap[i] = default_GapChangeLastLap;
                 lBSLB_StintLength[i] = default_StintLength;
                 lBSLB_GapToLeaderString[i] = default_GapToLeaderString;
-                lBSLB_PositionInClassDisplayed[i] = default_PositionInClass;
+                lBSLB_PositionInClassDisplayed[i] = default_PositionInClassDisplayed;
                 lBSLB_PositionInClassGain[i] = default_PositionInClassGain;
                 lBSLB_PositionInClassGainColor[i] = default_PositionInClassGainColor;
                 lBSLB_Interval[i] = default_Interval;

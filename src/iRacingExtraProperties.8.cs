@@ -33,6 +33,11 @@ namespace Zenmetix.iRacingExtraProperties {
         /// when the game stops.
         /// </summary>
         int playerData = 0;
+        /// <summary>
+        /// Set to 1 once the flags are published, so the first frame publishes them even when
+        /// they did not change. It is cleared when the game stops.
+        /// </summary>
+        int flagsData = 0;
 
         /// <summary>
         /// Everything here runs only for iRacing while the game is running and both frames exist.
@@ -171,9 +176,10 @@ namespace Zenmetix.iRacingExtraProperties {
                     //Convert Flags to bool
                     var flagsNew = Convert.ToString(rawNew.Telemetry.SessionFlags);
                     var flagsOld = Convert.ToString(rawOld.Telemetry.SessionFlags);
-                    // All flag properties are rewritten only when the flag text changes between
-                    // frames, so they keep their last values in between.
-                    if (!Equals(flagsNew, flagsOld)) {
+                    // All flag properties are written on the first frame and then only when the
+                    // flag text changes between frames, so they keep their last values in between.
+                    if (!Equals(flagsNew, flagsOld) || flagsData == 0) {
+                        flagsData = 1;
                         pluginManager.SetPropertyValue("iRacing_Flags_AllActiveFlags", GetType(), flagsNew);
                         pluginManager.SetPropertyValue("iRacing_Flags_Checkered", GetType(), flagsNew.Contains("checkered"));
                         pluginManager.SetPropertyValue("iRacing_Flags_White", GetType(), flagsNew.Contains("white"));
@@ -186,9 +192,7 @@ namespace Zenmetix.iRacingExtraProperties {
                         pluginManager.SetPropertyValue("iRacing_Flags_Yellow", GetType(), Regex.IsMatch(flagsNew, @"yellow(\b)"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Red", GetType(), Regex.IsMatch(flagsNew, @"(\b)red(\b)"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Blue", GetType(), flagsNew.Contains("blue"));
-                        // The key includes a trailing space. It has to match exactly the name
-                        // registered in Init and reset on game stop.
-                        pluginManager.SetPropertyValue("iRacing_Flags_Debris ", GetType(), flagsNew.Contains("debris"));
+                        pluginManager.SetPropertyValue("iRacing_Flags_Debris", GetType(), flagsNew.Contains("debris"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Crossed", GetType(), flagsNew.Contains("crossed"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Yellowwaving", GetType(), flagsNew.Contains("yellowWaving"));
                         pluginManager.SetPropertyValue("iRacing_Flags_Onelaptogreen", GetType(), flagsNew.Contains("oneLapToGreen"));
@@ -350,7 +354,7 @@ namespace Zenmetix.iRacingExtraProperties {
             pluginManager.AddProperty("iRacing_Flags_Yellow", GetType(), false);
             pluginManager.AddProperty("iRacing_Flags_Red", GetType(), false);
             pluginManager.AddProperty("iRacing_Flags_Blue", GetType(), false);
-            pluginManager.AddProperty("iRacing_Flags_Debris ", GetType(), false);
+            pluginManager.AddProperty("iRacing_Flags_Debris", GetType(), false);
             pluginManager.AddProperty("iRacing_Flags_Crossed", GetType(), false);
             pluginManager.AddProperty("iRacing_Flags_Yellowwaving", GetType(), false);
             pluginManager.AddProperty("iRacing_Flags_Onelaptogreen", GetType(), false);
@@ -377,7 +381,7 @@ namespace Zenmetix.iRacingExtraProperties {
         }
 
         private void PluginManager_GameStateChanged(bool running, PluginManager pluginManager) {
-            // On stop, the counters, the player lookup flag and all published values return to
+            // On stop, the counters, both latches and all published values return to
             // their Init defaults, so the next session starts clean.
             if (!running) {
                 pushToPassCountRace = 10;
@@ -386,6 +390,7 @@ namespace Zenmetix.iRacingExtraProperties {
                 throttleReleaseNotRace = 1;
 
                 playerData = 0;
+                flagsData = 0;
 
                 pluginManager.SetPropertyValue("iRacing_PushToPassCount", GetType(), 0);
                 pluginManager.SetPropertyValue("iRacing_PushToPassActive", GetType(), false);
@@ -430,7 +435,7 @@ namespace Zenmetix.iRacingExtraProperties {
                 pluginManager.SetPropertyValue("iRacing_Flags_Yellow", GetType(), false);
                 pluginManager.SetPropertyValue("iRacing_Flags_Red", GetType(), false);
                 pluginManager.SetPropertyValue("iRacing_Flags_Blue", GetType(), false);
-                pluginManager.SetPropertyValue("iRacing_Flags_Debris ", GetType(), false);
+                pluginManager.SetPropertyValue("iRacing_Flags_Debris", GetType(), false);
                 pluginManager.SetPropertyValue("iRacing_Flags_Crossed", GetType(), false);
                 pluginManager.SetPropertyValue("iRacing_Flags_Yellowwaving", GetType(), false);
                 pluginManager.SetPropertyValue("iRacing_Flags_Onelaptogreen", GetType(), false);

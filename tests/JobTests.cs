@@ -304,6 +304,8 @@ public class JobTests : PluginTest
     public void Older_plugin_DataUpdate_publishes_slots_player_flags_and_push_to_pass()
     {
         Play(Race.Frame());
+        Play("{}");
+        Assert.Equal(true, Old("iRacing_Flags_Green"));
         Play("{'Telemetry': {'SessionFlags': 'yellow'}}");
         Assert.Equal("Driver 0", Old("iRacing_DriverAhead_00_Name"));
         Assert.Equal("Car 0", Old("iRacing_DriverBehind_00_CarName"));
@@ -322,6 +324,8 @@ public class JobTests : PluginTest
         Play("{'GameRunning': false}");
         Assert.Equal(0, Old("iRacing_Player_IRating"));
         Assert.Equal("", Old("iRacing_DriverAhead_00_Name"));
+        Play("{'GameRunning': true}");
+        Assert.Equal(true, Old("iRacing_Flags_Green"));
         host.End();
         Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PluginsData", "Common", "iRacingExtraProperties.GeneralSettings.json")));
     }
