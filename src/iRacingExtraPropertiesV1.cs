@@ -300,7 +300,7 @@ namespace Zenmetix.iRacingExtraProperties {
         }
 
         public Control GetWPFSettingsControl(PluginManager pluginManager) {
-            return new SettingsControlDemo(this);
+            return new SettingsControl(this);
         }
 
         public void Init(PluginManager pluginManager) {

@@ -8,13 +8,13 @@ namespace Zenmetix.iRacingExtraProperties
     /// The settings screen of both plugins: one input per setting, bound to the settings object
     /// set as DataContext (the older plugin's own settings when its caller sets none).
     /// </summary>
-    public partial class SettingsControlDemo : UserControl
+    public partial class SettingsControl : UserControl
     {
         private readonly IPlugin plugin;
 
         public PluginManager PluginManager { get; set; }
 
-        public SettingsControlDemo(IPlugin plugin)
+        public SettingsControl(IPlugin plugin)
         {
             InitializeComponent();
             this.plugin = plugin;
