@@ -40,7 +40,7 @@ namespace Zenmetix.iRacingExtraProperties
             // Push-to-pass state, count and permission are read straight from fields, so dashes
             // see whatever the update code last wrote.
             pluginManager.AttachDelegate("iRacing_PushToPassActive", GetType(), new Func<bool>(() => myP2PStatus), isCalculatedProperty: false);
-            pluginManager.AttachDelegate("iRacing_PushToPassCount", GetType(), new Func<int>(() => myP2Ppcount), isCalculatedProperty: false);
+            pluginManager.AttachDelegate("iRacing_PushToPassCount", GetType(), new Func<int>(() => myP2PCount), isCalculatedProperty: false);
             pluginManager.AttachDelegate("iRacing_PushToPassAllowed", GetType(), new Func<bool>(() => PushToPassAllowed), isCalculatedProperty: false);
 
             // The player properties index the per-car leaderboard arrays with myCarIdx at read

@@ -507,14 +507,14 @@ namespace Zenmetix.iRacingExtraProperties
 				newMyLapDistPct = irData.Telemetry.LapDistPct;
 				// Scans every sector start and keeps the last one the car has passed, as SectorNum
 				// + 1, which makes the index 1-based. Before the first start point is passed,
-				// iSectoIndexTemp keeps its previous value.
+				// passedSectorIndex keeps its previous value.
 				for (int si = 0; si < SectorLayoutCount; si++)
 				{
 					if (newMyLapDistPct > SectorLayout[si].SectorStartPct)
 					{
-						iSectoIndexTemp = SectorLayout[si].SectorNum + 1;
+						passedSectorIndex = SectorLayout[si].SectorNum + 1;
 					}
-					sectorindexNew = Convert.ToInt32(iSectoIndexTemp);
+					sectorindexNew = Convert.ToInt32(passedSectorIndex);
 				}
 
 				if (sectorindexNew != sectorindexOld)
@@ -1052,11 +1052,11 @@ namespace Zenmetix.iRacingExtraProperties
 					irData.Telemetry.TryGetValue("CarIdxP2P_Count", out p2pCount);
 					if (p2pCount == null)
 					{
-						myP2Ppcount = 0;
+						myP2PCount = 0;
 					}
 					else
 					{
-						myP2Ppcount = ((int[])p2pCount)[((int)myCarIdx)];
+						myP2PCount = ((int[])p2pCount)[((int)myCarIdx)];
 					}
 
 					irData.Telemetry.TryGetValue("CarIdxP2P_Status", out p2pStatus);
@@ -1856,15 +1856,15 @@ namespace Zenmetix.iRacingExtraProperties
 						classIratings[classIndex] = Convert.ToDouble(opponentsClass[classIndex].IRacing_IRating);
 					}
 
-					double var = 0;
+					double powerSum = 0;
 					for (int i = 0; i < opponentsClass.Count && i < 64; i++)
 					{
-						var += Math.Pow(2, -classIratings[i] / 1600);
+						powerSum += Math.Pow(2, -classIratings[i] / 1600);
 					}
 
 					// SoF = 1600/ln2 × ln(N / Σ 2^(−iR/1600)). For example, two cars at 1600 give
 					// 1600/ln2 × ln(2/1) = 1600.
-					double sofValue = Math.Round(1600 / Math.Log(2) * Math.Log(numOfCars / var));
+					double sofValue = Math.Round(1600 / Math.Log(2) * Math.Log(numOfCars / powerSum));
 					// For example, 2345 gives Round(23.45) = 23, divided by 10 = 2.3, which
 					// becomes "2.3k".
 					string sofValueK = Convert.ToString(Math.Round(sofValue / 100) / 10) + "k";
@@ -1899,13 +1899,13 @@ namespace Zenmetix.iRacingExtraProperties
 						}
 						if (leaderFound.ContainsKey(carClassID))
 						{
-							float leaderLaptimePctLoop = (irData.Telemetry.CarIdxLapDistPct[carIdx]);
+							float carLapDistPct = (irData.Telemetry.CarIdxLapDistPct[carIdx]);
 							double? vehicleLaptimePct = irData.Telemetry.CarIdxEstTime[carIdx] / leaderboardCarClassEstLapTime[carIdx];
 							double? deltaLap = leaderLapTimePct[carClassID] - vehicleLaptimePct;
 
 							// If a car's lap distance is not ahead of the leader's, the gap is the
 							// time difference on the same lap. Otherwise it wraps across the line.
-							leaderboardGapToLeader[carIdx] = ((leaderLaptimePctLoop - 0.0000001) < leaderLapDistPct[carClassID]) ? (deltaLap * leaderboardCarClassEstLapTime[carIdx]) : ((1 - vehicleLaptimePct) + leaderLapTimePct[carClassID]) * leaderboardCarClassEstLapTime[carIdx];
+							leaderboardGapToLeader[carIdx] = ((carLapDistPct - 0.0000001) < leaderLapDistPct[carClassID]) ? (deltaLap * leaderboardCarClassEstLapTime[carIdx]) : ((1 - vehicleLaptimePct) + leaderLapTimePct[carClassID]) * leaderboardCarClassEstLapTime[carIdx];
 							double? gapToLeader = (leaderCoveredDist[carClassID] - leaderboardCoveredDistance[carIdx]);
 							// Gaps over one lap are shown in laps, such as "1.3L". Smaller gaps
 							// are shown in seconds.
@@ -2259,12 +2259,12 @@ namespace Zenmetix.iRacingExtraProperties
 					{
 						int carIdx = opponentsCarIdx[i];
 
-						double upd = (leaderboardIsInPit[carIdx] == true) ? 80 : 97.5;
+						double trackerRadius = (leaderboardIsInPit[carIdx] == true) ? 80 : 97.5;
 
 						// Places the car on a circle around (139,139) with radius 97.5, or 80 when
 						// pitted. 0.5 turn is added, so 0% sits at the top of the map.
-						double leaderboardTrackerTopValue = 139 + upd * Math.Cos(((Convert.ToDouble(leaderboardTrackPositionPercent[carIdx])) + 0.5) * 2 * 3.141592);
-						double leaderboardTrackerLeftValue = 139 - upd * Math.Sin(((Convert.ToDouble(leaderboardTrackPositionPercent[carIdx])) + 0.5) * 2 * 3.141592);
+						double leaderboardTrackerTopValue = 139 + trackerRadius * Math.Cos(((Convert.ToDouble(leaderboardTrackPositionPercent[carIdx])) + 0.5) * 2 * 3.141592);
+						double leaderboardTrackerLeftValue = 139 - trackerRadius * Math.Sin(((Convert.ToDouble(leaderboardTrackPositionPercent[carIdx])) + 0.5) * 2 * 3.141592);
 
 						int leaderboardTrackerSizeValue = (leaderboardIsInPit[carIdx] == true) ? 16 : 22;
 						int leaderboardTrackerFontSizeValue = (leaderboardIsInPit[carIdx] == true) ? 8 : 11;

@@ -240,8 +240,8 @@ namespace Zenmetix.iRacingExtraProperties
         bool leaderboardClassToggleButtonRelative = false; //setting preexisting values to false so next d r value will be true and trigger new pages
 
         // USDFI page switch button
-        readonly int[] controlToggleCounti = new int[4] { 1000, 1000, 1000, 1000 };
-        readonly int[] controlToggleCountj = new int[4] { 1000, 1000, 1000, 1000 };
+        readonly int[] controlTogglePressCount = new int[4] { 1000, 1000, 1000, 1000 };
+        readonly int[] controlToggleReleaseCount = new int[4] { 1000, 1000, 1000, 1000 };
 
         /// <summary>
         /// The three toggles start off, on, off; the middle one starts true on purpose, unlike the
@@ -258,11 +258,8 @@ namespace Zenmetix.iRacingExtraProperties
         /// Every page index starts at 1000 so that the first cycle always differs from the stored
         /// page and sets up the display.
         /// </summary>
-        int pagei = 1000;
-        int newPagei = 1000;
-        int oldPagei = 1000;
-        int pagej = 1000;
-        int pageh = 1000; //preexisting value 1000 so initial cycle will trigger page change
+        int pageIndex = 1000;
+        int shownPage = 1000; //preexisting value 1000 so initial cycle will trigger page change
 
         /// <summary>
         /// Pages that can be cycled through; while it is empty there is nothing to cycle to.
@@ -689,8 +686,8 @@ namespace Zenmetix.iRacingExtraProperties
         /// </summary>
         readonly double[] classIratings = new double[64];
 
-        // variable for player 2 pitting true/false detection
-        int myP2Ppcount = 0;
+        // variable for push to pass count and active detection
+        int myP2PCount = 0;
         bool myP2PStatus = false;
 
         // variable for Sector times

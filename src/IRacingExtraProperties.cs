@@ -170,7 +170,7 @@ namespace Zenmetix.iRacingExtraProperties
         /// This is a long, unlike the int sector indexes, so narrowing it to one of them needs a
         /// cast.
         /// </summary>
-        private long iSectoIndexTemp;
+        private long passedSectorIndex;
         private double newframeTime;
         private double oldframeTime;
         private float newMyLapDistPct;

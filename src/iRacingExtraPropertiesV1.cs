@@ -217,10 +217,10 @@ namespace Zenmetix.iRacingExtraProperties {
                     }
 
                     // Push to Pass
-                    object pitStatusN;
-                    object pitStatusO;
-                    ((Dictionary<string, object>)rawNew.Telemetry).TryGetValue("PushToPass", out pitStatusN);
-                    ((Dictionary<string, object>)rawOld.Telemetry).TryGetValue("PushToPass", out pitStatusO);
+                    object pushToPassN;
+                    object pushToPassO;
+                    ((Dictionary<string, object>)rawNew.Telemetry).TryGetValue("PushToPass", out pushToPassN);
+                    ((Dictionary<string, object>)rawOld.Telemetry).TryGetValue("PushToPass", out pushToPassO);
                     var throttleN = data.NewData.Throttle;
                     var throttleO = data.OldData.Throttle;
                     var speedKmhN = data.NewData.SpeedKmh;
@@ -257,7 +257,7 @@ namespace Zenmetix.iRacingExtraProperties {
                             // to true, at full throttle, above 1 km/h, with pushes left, and while
                             // idle (count greater than release). This stops a held button or
                             // repeated frames from counting twice. The count never goes below 0.
-                            if (!Equals(pitStatusN, pitStatusO) && Convert.ToBoolean(pitStatusN) && throttleN == 100 && speedKmhN > 1 && pushToPassCountRace > 0 && pushToPassCountRace > throttleReleaseRace) {
+                            if (!Equals(pushToPassN, pushToPassO) && Convert.ToBoolean(pushToPassN) && throttleN == 100 && speedKmhN > 1 && pushToPassCountRace > 0 && pushToPassCountRace > throttleReleaseRace) {
                                 pushToPassCountRace--; //engaged
                             }
 
@@ -277,7 +277,7 @@ namespace Zenmetix.iRacingExtraProperties {
 
                             // Engage mirrors the race rule, with the count increasing and no upper
                             // limit.
-                            if (!Equals(pitStatusN, pitStatusO) && Convert.ToBoolean(pitStatusN) && throttleN == 100 && speedKmhN > 1 && pushToPassCountNotRace < throttleReleaseNotRace) {
+                            if (!Equals(pushToPassN, pushToPassO) && Convert.ToBoolean(pushToPassN) && throttleN == 100 && speedKmhN > 1 && pushToPassCountNotRace < throttleReleaseNotRace) {
                                 pushToPassCountNotRace++;
                             }
 
