@@ -19,11 +19,10 @@ namespace Zenmetix.iRacingExtraProperties
         /// </summary>
         public void AttachDelegate(PluginManager pluginManager)
         {
-            // The frame time is cast to double when it is read, so the backing field can keep a
-            // different numeric type. This property is passed hideHiddenProps as its calculated
-            // flag, so it follows that setting rather than always being published as a plain
-            // property like the race data below.
-            pluginManager.AttachDelegate("DataUpdateFrametime", GetType(), new Func<double>(() => (double)lastExecustionTime), isCalculatedProperty: hideHiddenProps);
+            // This property is passed hideHiddenProps as its calculated flag, so it follows that
+            // setting rather than always being published as a plain property like the race data
+            // below.
+            pluginManager.AttachDelegate("DataUpdateFrametime", GetType(), new Func<double>(() => lastExecustionTime), isCalculatedProperty: hideHiddenProps);
 
             // The three pit distances are nullable, so a dash can tell "no value" apart from a
             // distance of zero.

@@ -70,41 +70,31 @@ namespace Zenmetix.iRacingExtraProperties
 
 				// Radio-style settings become 0/1/2 indexes. The first true option wins, and the
 				// last index is used when none of the earlier ones is set.
-				int curScreenTypeIndex = Settings.USDFIDashTexture_1 ? 1 : 2;
-				pluginManager.SetPropertyValue("USDFIDashTexture", this.GetType(), curScreenTypeIndex);
+				pluginManager.SetPropertyValue("USDFIDashTexture", this.GetType(), Settings.USDFIDashTexture_1 ? 1 : 2);
 
-				int USDFIDashLeftDisplayMode_index = Settings.USDFIDashLeftDisplayMode_0 ? 0 : Settings.USDFIDashLeftDisplayMode_1 ? 1 : 2;
-				pluginManager.SetPropertyValue("USDFIDashLeftDisplayMode", this.GetType(), USDFIDashLeftDisplayMode_index);
+				pluginManager.SetPropertyValue("USDFIDashLeftDisplayMode", this.GetType(), Settings.USDFIDashLeftDisplayMode_0 ? 0 : Settings.USDFIDashLeftDisplayMode_1 ? 1 : 2);
 
 
-				int USDFIDashBestLapMode_index = Settings.USDFIDashBestLapMode_0 ? 0 : 1;
-				pluginManager.SetPropertyValue("USDFIDashBestLapMode", this.GetType(), USDFIDashBestLapMode_index);
+				pluginManager.SetPropertyValue("USDFIDashBestLapMode", this.GetType(), Settings.USDFIDashBestLapMode_0 ? 0 : 1);
 
-				int USDFIDashFlagLights_Bool = Settings.USDFIDashFlagLights ? 1 : 0;
-				pluginManager.SetPropertyValue("USDFIDashFlagLights", this.GetType(), USDFIDashFlagLights_Bool);
+				pluginManager.SetPropertyValue("USDFIDashFlagLights", this.GetType(), Settings.USDFIDashFlagLights ? 1 : 0);
 
 				pluginManager.SetPropertyValue("USDFIDashScreenChangeAutomation", this.GetType(), Settings.USDFIDashScreenChangeAutomation);
 
-				string ssSummaryNextScreen = Settings.USDFIDevice_1 ? "GraphicalDashPlugin.USBD480_NextScreen" : Settings.USDFIDevice_2 ? "GraphicalDashPlugin.VOCORE_NextScreen" : "GraphicalDashPlugin.NextScreen";
-				pluginManager.SetPropertyValue("USDFINextScreenActionName", this.GetType(), ssSummaryNextScreen);
-				string ssSummaryPreviousScreen = Settings.USDFIDevice_1 ? "GraphicalDashPlugin.USBD480_PreviousScreen" : Settings.USDFIDevice_2 ? "GraphicalDashPlugin.VOCORE_PreviousScreen" : "GraphicalDashPlugin.PreviousScreen";
-				pluginManager.SetPropertyValue("USDFIPreviousScreenActionName", this.GetType(), ssSummaryPreviousScreen);
+				pluginManager.SetPropertyValue("USDFINextScreenActionName", this.GetType(), Settings.USDFIDevice_1 ? "GraphicalDashPlugin.USBD480_NextScreen" : Settings.USDFIDevice_2 ? "GraphicalDashPlugin.VOCORE_NextScreen" : "GraphicalDashPlugin.NextScreen");
+				pluginManager.SetPropertyValue("USDFIPreviousScreenActionName", this.GetType(), Settings.USDFIDevice_1 ? "GraphicalDashPlugin.USBD480_PreviousScreen" : Settings.USDFIDevice_2 ? "GraphicalDashPlugin.VOCORE_PreviousScreen" : "GraphicalDashPlugin.PreviousScreen");
 				pluginManager.SetPropertyValue("FuelToAddMode", this.GetType(), Settings.FuelToAddMode_0 ? 0 : 1);
 
-				int iOPLBFlagLights_Bool = Settings.IRacingOP_TrackInfoFlagLightsEnabled ? 1 : 0;
-				pluginManager.SetPropertyValue("iRacingOP_TrackInfoFlagLightsEnabled", this.GetType(), iOPLBFlagLights_Bool);
+				pluginManager.SetPropertyValue("iRacingOP_TrackInfoFlagLightsEnabled", this.GetType(), Settings.IRacingOP_TrackInfoFlagLightsEnabled ? 1 : 0);
 
-				int overlayLBFlagLights_Bool = Settings.IRacingOP_EnableCarTracker ? 1 : 0;
-				pluginManager.SetPropertyValue("iRacingOP_EnableCarTracker", this.GetType(), overlayLBFlagLights_Bool);
+				pluginManager.SetPropertyValue("iRacingOP_EnableCarTracker", this.GetType(), Settings.IRacingOP_EnableCarTracker ? 1 : 0);
 
-				int iracingOPLB_BackgroundOpacity = Settings.LBBackgroundOpacity;
-				pluginManager.SetPropertyValue("iRacing_LeaderboardLayout_BackgroundOpacity", this.GetType(), iracingOPLB_BackgroundOpacity);
+				pluginManager.SetPropertyValue("iRacing_LeaderboardLayout_BackgroundOpacity", this.GetType(), Settings.LBBackgroundOpacity);
 
 				// Sets the offset to 150 only outside a race with right alignment on. isRace is
 				// computed later in this method, so the value used here comes from the previous
 				// frame.
-				int iracingOPLB_SLBOffsetA = (isRace || !Settings.AlignSLBRight) ? 0 : 150;
-				pluginManager.SetPropertyValue("iRacing_LeaderboardLayout_SLBOffsetA", this.GetType(), iracingOPLB_SLBOffsetA);
+				pluginManager.SetPropertyValue("iRacing_LeaderboardLayout_SLBOffsetA", this.GetType(), (isRace || !Settings.AlignSLBRight) ? 0 : 150);
 
 				updateSettingsGeneric = false;
 			}
@@ -123,13 +113,13 @@ namespace Zenmetix.iRacingExtraProperties
 				// irData and irOldData are only replaced when the raw object has the expected
 				// type. If the cast fails, the fields keep the previous frame's objects and are
 				// used below anyway.
-				if (data?.NewData?.GetRawDataObject() is IRacingReader.DataSampleEx)
+				if (data.NewData.GetRawDataObject() is IRacingReader.DataSampleEx newSample)
 				{
-					irData = ((IRacingReader.DataSampleEx)(data?.NewData?.GetRawDataObject()));
+					irData = newSample;
 				}
-				if (data?.OldData?.GetRawDataObject() is IRacingReader.DataSampleEx)
+				if (data.OldData.GetRawDataObject() is IRacingReader.DataSampleEx oldSample)
 				{
-					irOldData = ((IRacingReader.DataSampleEx)(data?.OldData?.GetRawDataObject()));
+					irOldData = oldSample;
 				}
 				#endregion
 
@@ -568,8 +558,7 @@ namespace Zenmetix.iRacingExtraProperties
 						previousSectorIndex[0] = sectorindexOld;
 						// An invalid sector is stored as zero. 0.5 ms is taken off the measured
 						// span.
-						TimeSpan Sector_TimeSpan = sectorValid ? TimeSpan.FromMilliseconds(sectorEndtime[sectorindexOld] - sectorStarttime[sectorindexOld] - 0.5) : TimeSpan.Zero;
-						sectorLastTime[sectorindexOld] = TimeSpan.FromMilliseconds(Sector_TimeSpan.TotalMilliseconds);
+						sectorLastTime[sectorindexOld] = sectorValid ? TimeSpan.FromMilliseconds(sectorEndtime[sectorindexOld] - sectorStarttime[sectorindexOld] - 0.5) : TimeSpan.Zero;
 
 						if (sectorBestTime.ContainsKey(sectorindexOld))
 						{
@@ -792,12 +781,12 @@ namespace Zenmetix.iRacingExtraProperties
 				}
 				if (speedkph > 100 && hasStopped100 == true)
 				{
-					time0To100 = Math.Round((time100 - time0) / 10000000.0, 3);
+					time0To100 = Math.Round((time100 - time0) / TimeSpan.TicksPerSecond, 3);
 					hasStopped100 = false;
 				}
 				if (speedmph > 60 && hasStopped60 == true)
 				{
-					time0To60 = Math.Round((time60 - time0) / 10000000.0, 3);
+					time0To60 = Math.Round((time60 - time0) / TimeSpan.TicksPerSecond, 3);
 					hasStopped60 = false;
 				}
 				if (time0To100 != time0To100Old)
@@ -841,7 +830,7 @@ namespace Zenmetix.iRacingExtraProperties
 				}
 				if (speedkph > pitspeedlimit && hasStoppedPit == true)
 				{
-					time0ToPitSpeed = Math.Round((timePitSpeed - time0Pit) / 10000000.0, 3);
+					time0ToPitSpeed = Math.Round((timePitSpeed - time0Pit) / TimeSpan.TicksPerSecond, 3);
 					hasStoppedPit = false;
 				}
 				if (time0ToPitSpeed != time0ToPitSpeedOld)
@@ -1056,7 +1045,7 @@ namespace Zenmetix.iRacingExtraProperties
 					}
 					else
 					{
-						myP2PCount = ((int[])p2pCount)[((int)myCarIdx)];
+						myP2PCount = ((int[])p2pCount)[myCarIdx];
 					}
 
 					irData.Telemetry.TryGetValue("CarIdxP2P_Status", out p2pStatus);
@@ -1066,7 +1055,7 @@ namespace Zenmetix.iRacingExtraProperties
 					}
 					else
 					{
-						myP2PStatus = ((bool[])p2pStatus)[((int)myCarIdx)];
+						myP2PStatus = ((bool[])p2pStatus)[myCarIdx];
 					}
 					if (irData.SessionData.WeekendInfo.Category == "Road" && data.NewData.SessionTypeName != "Lone Qualify")
 					{
@@ -1332,16 +1321,10 @@ namespace Zenmetix.iRacingExtraProperties
 					}
 
 					//class color
-					var distClassRelativeToClassColor = new Dictionary<Int64, string>();
-					var distClassRelativeToClassAssignment = new Dictionary<Int64, Int64>();
 					for (int i = 0; i < opponents.Count; ++i)
 					{
 						int carIdx = opponentsCarIdx[i];
 						var carClassID = irOPDrivers[carIdx].CarClassID;
-						// The class with the same relative speed overwrites earlier entries. These
-						// two local dictionaries are not read again in this method.
-						distClassRelativeToClassAssignment[irOPDrivers[carIdx].CarClassRelSpeed] = carClassID;
-
 						// carClassList keeps the order in which classes were first seen. That
 						// order fixes each class's livePosition bucket index 0–9.
 						if (!carClassList.Contains(carClassID))
@@ -1355,7 +1338,6 @@ namespace Zenmetix.iRacingExtraProperties
 						leaderboardClassColor[carIdx] = irOPDrivers[carIdx].CarClassColor == "0xffffff" ? "#FF33ceff" : irOPDrivers[carIdx].CarClassColor.Replace("0x", "#FF");
 						leaderboardClassName[carIdx] = irOPDrivers[carIdx].CarClassShortName;
 
-						distClassRelativeToClassColor[irOPDrivers[carIdx].CarClassRelSpeed] = irOPDrivers[carIdx].CarClassShortName;
 						leaderboardCarClassEstLapTime[carIdx] = irOPDrivers[carIdx].CarClassEstLapTime;
 						leaderboardLicColor[carIdx] = LicColor(irOPDrivers[carIdx].LicString);
 						leaderboardLicTextColor[carIdx] = irOPDrivers[carIdx].LicString.Contains("B") || irOPDrivers[carIdx].LicString.Contains("C") || irOPDrivers[carIdx].LicString.Contains("D") ? "Black" : "White";
@@ -1689,7 +1671,7 @@ namespace Zenmetix.iRacingExtraProperties
 						{
 							// The +1 cancels an off-by-one between the two position numberings.
 							// For example, qualified P3, now P1: 3 − 1 + 1 = 3, shown as "+3".
-							int positionsGained = Convert.ToInt32(qualiClassPositions[carIdx]) - leaderboardPositionInClassDisplayed[carIdx] + 1;
+							int positionsGained = qualiClassPositions[carIdx] - leaderboardPositionInClassDisplayed[carIdx] + 1;
 							leaderboardPositionInClassGain[carIdx] = (positionsGained == 0 ? "=" : positionsGained > 0 ? "+" + positionsGained.ToString("0;-#") : positionsGained.ToString());
 							leaderboardPositionInClassGainColor[carIdx] = (positionsGained == 0 ? "Gray" : positionsGained > 0 ? "#FF00c702" : "Red");
 						}
@@ -1718,7 +1700,7 @@ namespace Zenmetix.iRacingExtraProperties
 							}
 							// 10000 is the "never pitted" sentinel, and it gives the default stint
 							// length.
-							leaderboardStintLength[carIdx] = lastPitLap[carIdx] == 10000 ? default_StintLength : leaderboardCurrentLap[carIdx] - lastPitLap[carIdx];
+							leaderboardStintLength[carIdx] = lastPitLap[carIdx] == default_lastPitLap ? default_StintLength : leaderboardCurrentLap[carIdx] - lastPitLap[carIdx];
 						}
 						else
 						{
@@ -1918,53 +1900,53 @@ namespace Zenmetix.iRacingExtraProperties
 						{
 							if (orderedLeaderboardLivePositionOnTrackList.Count >= opponents.Count && sessionState > 1)
 							{
-								double? leaderboardInterval_CarAheadIdx = default;
+								int? leaderboardInterval_CarAheadIdx = default;
 								if (leaderboardClassArrayIndex[carIdx] == 0)
 								{
 									// Position p in class sits at list index p − 1. So index p − 2
 									// is the car directly ahead in class.
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList0[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList0[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 1)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList1[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList1[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 2)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList2[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList2[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 3)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList3[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList3[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 4)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList4[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList4[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 5)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList5[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList5[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 6)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList6[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList6[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 7)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList7[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList7[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 8)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList8[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList8[leaderboardPositionInClass[carIdx] - 2];
 								}
 								if (leaderboardClassArrayIndex[carIdx] == 9)
 								{
-									leaderboardInterval_CarAheadIdx = (double)orderedLivePosition_ClassList9[leaderboardPositionInClass[carIdx] - 2];
+									leaderboardInterval_CarAheadIdx = orderedLivePosition_ClassList9[leaderboardPositionInClass[carIdx] - 2];
 								}
 
 								// The interval is this car's gap to the leader minus the gap of
 								// the car ahead, rounded to 0.1 s.
-								leaderboardInterval[carIdx] = Math.Round(Convert.ToDouble(leaderboardNonRelativeGapToLeader[carIdx] - leaderboardNonRelativeGapToLeader[Convert.ToInt32(leaderboardInterval_CarAheadIdx)].GetValueOrDefault()), 1);
+								leaderboardInterval[carIdx] = Math.Round(Convert.ToDouble(leaderboardNonRelativeGapToLeader[carIdx] - leaderboardNonRelativeGapToLeader[leaderboardInterval_CarAheadIdx.GetValueOrDefault()].GetValueOrDefault()), 1);
 							}
 							else
 							{
@@ -2100,7 +2082,7 @@ namespace Zenmetix.iRacingExtraProperties
 						}
 						if (myPositionInClass < opponentsClass.Count && orderedLivePosition_MyClassList.Count > myPositionInClass)
 						{
-							carBehindInClassCarIdx = Convert.ToInt32(orderedLivePosition_MyClassList[myPositionInClass]);
+							carBehindInClassCarIdx = orderedLivePosition_MyClassList[myPositionInClass];
 							nonRelativeGapToPLayerBehind00 = -leaderboardInterval[carBehindInClassCarIdx];
 							bool increased = Increased(("nonrelativeBehindGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerBehind00), gapColorRoundingDecimal), gapColorDelay);
 							bool decreased = Decreased(("nonrelativeBehindGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerBehind00), gapColorRoundingDecimal), gapColorDelay);
@@ -2151,13 +2133,13 @@ namespace Zenmetix.iRacingExtraProperties
 
 						if (myPositionInClass > 1 && orderedLivePosition_MyClassList.Count >= myPositionInClass)
 						{
-							carAheadInClassCarIdx = Convert.ToInt32(orderedLivePosition_MyClassList[myPositionInClass - 2]);
+							carAheadInClassCarIdx = orderedLivePosition_MyClassList[myPositionInClass - 2];
 
 							nonRelativePositionInClassAhead00 = leaderboardPositionInClassDisplayed[carAheadInClassCarIdx];
 							nonRelativeLastLapTimeAhead00 = leaderboardLastLapTime[carAheadInClassCarIdx];
 							nonRelativeClassColorAhead00 = leaderboardClassColor[carAheadInClassCarIdx];
 							nonRelativeNameAhead00 = leaderboardName[carAheadInClassCarIdx];
-							nonRelativeGapChangeLastLapAhead00 = Convert.ToDouble(leaderboardGapChangeLastLap[carAheadInClassCarIdx].TotalSeconds);
+							nonRelativeGapChangeLastLapAhead00 = leaderboardGapChangeLastLap[carAheadInClassCarIdx].TotalSeconds;
 							nonRelativeLapDifferenceAhead00 = leaderboardLapDifference[carAheadInClassCarIdx];
 							nonRelativeLicenceColorAhead00 = leaderboardLicColor[carAheadInClassCarIdx];
 							nonRelativeLicenceStringAhead00 = leaderboardLicString[carAheadInClassCarIdx];
@@ -2171,21 +2153,18 @@ namespace Zenmetix.iRacingExtraProperties
 
 						if (myPositionInClass < opponentsClass.Count && orderedLivePosition_MyClassList.Count > myPositionInClass)
 						{
-							carBehindInClassCarIdx = Convert.ToInt32(orderedLivePosition_MyClassList[myPositionInClass]);
+							carBehindInClassCarIdx = orderedLivePosition_MyClassList[myPositionInClass];
 
 							nonRelativePositionInClassBehind00 = leaderboardPositionInClassDisplayed[carBehindInClassCarIdx];
 							nonRelativeLastLapTimeBehind00 = leaderboardLastLapTime[carBehindInClassCarIdx];
 							nonRelativeClassColorBehind00 = leaderboardClassColor[carBehindInClassCarIdx];
 							nonRelativeNameBehind00 = leaderboardName[carBehindInClassCarIdx];
-							nonRelativeGapChangeLastLapBehind00 = Convert.ToDouble(leaderboardGapChangeLastLap[carBehindInClassCarIdx].TotalSeconds);
+							nonRelativeGapChangeLastLapBehind00 = leaderboardGapChangeLastLap[carBehindInClassCarIdx].TotalSeconds;
 							nonRelativeLicenceColorBehind00 = leaderboardLicColor[carBehindInClassCarIdx];
 							nonRelativeLicenceStringBehind00 = leaderboardLicString[carBehindInClassCarIdx];
 							nonRelativeCarNumberInClassBehind00 = leaderboardCarNumber[carBehindInClassCarIdx];
 							nonRelativeLicenceTextColorBehind00 = leaderboardLicTextColor[carBehindInClassCarIdx];
 							nonRelativeCarLogoPathBehind00 = leaderboardCarLogoPath[carBehindInClassCarIdx];
-							nonRelativeTeamNameBehind00 = leaderboardTeamName[carBehindInClassCarIdx];
-							nonRelativeAbbrevNameBehind00 = leaderboardAbbrevName[carBehindInClassCarIdx];
-							nonRelativeInitialsBehind00 = leaderboardInitials[carBehindInClassCarIdx];
 							nonRelativeTeamNameBehind00 = leaderboardTeamName[carBehindInClassCarIdx];
 							nonRelativeAbbrevNameBehind00 = leaderboardAbbrevName[carBehindInClassCarIdx];
 							nonRelativeInitialsBehind00 = leaderboardInitials[carBehindInClassCarIdx];

@@ -731,18 +731,18 @@ namespace Zenmetix.iRacingExtraProperties
         bool soFCaculated = false;
 
         // frequency of the execution of methods
-        readonly int every5sec = 5000 * 10000;
+        readonly long every5sec = 5000 * TimeSpan.TicksPerMillisecond;
         /// <summary>
         /// 1000 ms * 10,000 = 10,000,000 ticks = 1 s, i.e. once per second.
         /// </summary>
-        readonly int fps1 = 1000 * 10000;
+        readonly long fps1 = 1000 * TimeSpan.TicksPerMillisecond;
         /// <summary>
         /// 200 ms * 10,000 = 2,000,000 ticks, i.e. five times per second.
         /// </summary>
-        readonly int fps5 = 200 * 10000;
+        readonly long fps5 = 200 * TimeSpan.TicksPerMillisecond;
         /// <summary>
         /// 100 ms * 10,000 = 1,000,000 ticks, i.e. ten times per second.
         /// </summary>
-        readonly int fps10 = 100 * 10000;
+        readonly long fps10 = 100 * TimeSpan.TicksPerMillisecond;
     }
 }

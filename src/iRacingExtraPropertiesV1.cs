@@ -217,10 +217,8 @@ namespace Zenmetix.iRacingExtraProperties {
                     }
 
                     // Push to Pass
-                    object pushToPassN;
-                    object pushToPassO;
-                    ((Dictionary<string, object>)rawNew.Telemetry).TryGetValue("PushToPass", out pushToPassN);
-                    ((Dictionary<string, object>)rawOld.Telemetry).TryGetValue("PushToPass", out pushToPassO);
+                    rawNew.Telemetry.TryGetValue("PushToPass", out object pushToPassN);
+                    rawOld.Telemetry.TryGetValue("PushToPass", out object pushToPassO);
                     var throttleN = data.NewData.Throttle;
                     var throttleO = data.OldData.Throttle;
                     var speedKmhN = data.NewData.SpeedKmh;

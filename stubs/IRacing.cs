@@ -107,7 +107,6 @@ namespace iRacingSDK
                 public long CarIsAI { get; set; }
                 public long CarClassID { get; set; }
                 public string CarClassShortName { get; set; } = "";
-                public long CarClassRelSpeed { get; set; }
                 public string CarClassColor { get; set; } = "0xffffff";
                 public double CarClassEstLapTime { get; set; }
                 public long IRating { get; set; }
