@@ -51,7 +51,7 @@ namespace Zenmetix.iRacingExtraProperties
 					// Settings.WheelImagePath is always built from WheelImageName under the
 					// application folder. This happens even when the AAA path was chosen, so the
 					// two paths can point to different images.
-					Settings.WheelImagePath = Convert.ToString(AppDomain.CurrentDomain.BaseDirectory) + "\\ImageLibrary\\Zenmetix\\Steering Wheels\\" + Settings.WheelImageName + ".png";
+					Settings.WheelImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\ImageLibrary\\Zenmetix\\Steering Wheels\\" + Settings.WheelImageName + ".png";
 					pluginManager.SetPropertyValue("WheelImagePath", this.GetType(), WheelImagePathProp);
 					WheelImagePathPropOld = WheelImagePathProp;
 				}

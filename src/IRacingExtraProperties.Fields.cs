@@ -380,8 +380,8 @@ namespace Zenmetix.iRacingExtraProperties
         /// Pit entry and exit track percentages are kept in JSON files next to the SimHub install,
         /// so they persist across sessions.
         /// </summary>
-        readonly string pathPitEntryTrkPct = Convert.ToString(AppDomain.CurrentDomain.BaseDirectory) + @"\PluginsData\Common\IRacingExtraProperties.pitEntryTrkPct.json";
-        readonly string pathPitExitTrkPct = Convert.ToString(AppDomain.CurrentDomain.BaseDirectory) + @"\PluginsData\Common\IRacingExtraProperties.pitExitTrkPct.json";
+        readonly string pathPitEntryTrkPct = AppDomain.CurrentDomain.BaseDirectory + @"\PluginsData\Common\IRacingExtraProperties.pitEntryTrkPct.json";
+        readonly string pathPitExitTrkPct = AppDomain.CurrentDomain.BaseDirectory + @"\PluginsData\Common\IRacingExtraProperties.pitExitTrkPct.json";
 
         // Variable for driver's pace
         bool underPaceCar = false;
