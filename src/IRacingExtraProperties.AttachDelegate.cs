@@ -22,7 +22,7 @@ namespace Zenmetix.iRacingExtraProperties
             // This property is passed hideHiddenProps as its calculated flag, so it follows that
             // setting rather than always being published as a plain property like the race data
             // below.
-            pluginManager.AttachDelegate("DataUpdateFrametime", GetType(), new Func<double>(() => lastExecustionTime), isCalculatedProperty: hideHiddenProps);
+            pluginManager.AttachDelegate("DataUpdateFrametime", GetType(), new Func<double>(() => lastExecutionTime), isCalculatedProperty: hideHiddenProps);
 
             // The three pit distances are nullable, so a dash can tell "no value" apart from a
             // distance of zero.

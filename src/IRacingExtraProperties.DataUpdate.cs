@@ -477,7 +477,7 @@ namespace Zenmetix.iRacingExtraProperties
 					sectorBestTime.Clear();
 					sectorLastDelta.Clear();
 					recordedSectorTimes = 0;
-					timeOffest = 0;
+					timeOffset = 0;
 					sectorLastTime[0] = TimeSpan.Zero;
 
 
@@ -518,7 +518,7 @@ namespace Zenmetix.iRacingExtraProperties
 					// Interpolates how long ago the boundary was crossed inside this frame. For
 					// example, 0.002 of the lap past the line, 0.004 travelled in a 16 ms frame,
 					// gives an 8 ms offset, which is taken off the end time.
-					timeOffest = distanceChekpointToLine / lapPointsDeltaModified * timePointsDelta;
+					timeOffset = distanceChekpointToLine / lapPointsDeltaModified * timePointsDelta;
 				}
 
 				// The sector is marked invalid when the session is furled, the incident count
@@ -536,7 +536,7 @@ namespace Zenmetix.iRacingExtraProperties
 					// The end of the old sector is also the start of the new one, so consecutive
 					// sectors meet with no gap and no overlap. The first change only starts
 					// tracking, so no start is recorded for it.
-					sectorEndtime[sectorindexOld] = (newframeTime - timeOffest);
+					sectorEndtime[sectorindexOld] = (newframeTime - timeOffset);
 					if (startTracking)
 					{
 						sectorStarttime[sectorindexNew] = sectorEndtime[sectorindexOld];
@@ -691,14 +691,14 @@ namespace Zenmetix.iRacingExtraProperties
 					previousStintDuration[0] = currentStintDuration.Elapsed;
 					pluginManager.SetPropertyValue("Stint_Previous_00_Duration", this.GetType(), previousStintDuration[0]);
 					currentStintDuration.Restart();
-					previousStintLaps[0] = currentStinLaps.Count;
+					previousStintLaps[0] = currentStintLaps.Count;
 					pluginManager.SetPropertyValue("Stint_Previous_00_TimedLaps", this.GetType(), previousStintLaps[0]);
 					// The average of the timed laps in the stint. An empty stint gives zero, since
 					// Average() on an empty list would throw.
-					previousStintLapTimeAverage[0] = currentStinLaps.Count > 0 ? TimeSpan.FromSeconds(currentStinLaps.Average()) : TimeSpan.Zero;
+					previousStintLapTimeAverage[0] = currentStintLaps.Count > 0 ? TimeSpan.FromSeconds(currentStintLaps.Average()) : TimeSpan.Zero;
 					pluginManager.SetPropertyValue("Stint_Previous_00_LapTimeAverage", this.GetType(), previousStintLapTimeAverage[0]);
-					currentStinLaps.Clear();
-					pluginManager.SetPropertyValue("Stint_Current_TimedLaps", this.GetType(), currentStinLaps.Count);
+					currentStintLaps.Clear();
+					pluginManager.SetPropertyValue("Stint_Current_TimedLaps", this.GetType(), currentStintLaps.Count);
 					pluginManager.SetPropertyValue("Stint_Current_LapTimeAverage", this.GetType(), TimeSpan.Zero);
 
 				}
@@ -735,11 +735,11 @@ namespace Zenmetix.iRacingExtraProperties
 				{
 					if (stintLapValid && data.NewData.LastLapTime.TotalSeconds > 0)
 					{
-						currentStinLaps.Add(data.NewData.LastLapTime.TotalSeconds);
+						currentStintLaps.Add(data.NewData.LastLapTime.TotalSeconds);
 					}
 					stintLapValid = true;
-					pluginManager.SetPropertyValue("Stint_Current_TimedLaps", this.GetType(), currentStinLaps.Count);
-					pluginManager.SetPropertyValue("Stint_Current_LapTimeAverage", this.GetType(), currentStinLaps.Count > 0 ? TimeSpan.FromSeconds(currentStinLaps.Average()) : TimeSpan.Zero);
+					pluginManager.SetPropertyValue("Stint_Current_TimedLaps", this.GetType(), currentStintLaps.Count);
+					pluginManager.SetPropertyValue("Stint_Current_LapTimeAverage", this.GetType(), currentStintLaps.Count > 0 ? TimeSpan.FromSeconds(currentStintLaps.Average()) : TimeSpan.Zero);
 					lapChanged = false;
 					lapChangedStopwatch.Reset();
 				}
@@ -1826,7 +1826,7 @@ namespace Zenmetix.iRacingExtraProperties
 				#endregion
 
 				#region Estimated SOF
-				if (sessionStringUpdated || !soFCaculated)
+				if (sessionStringUpdated || !sofCalculated)
 				{
 					Stopwatch_Start(40);
 
@@ -1853,7 +1853,7 @@ namespace Zenmetix.iRacingExtraProperties
 
 					pluginManager.SetPropertyValue("iRacing_Class_SOF", this.GetType(), sofValue);
 					pluginManager.SetPropertyValue("iRacing_Class_SOFK", this.GetType(), sofValueK);
-					soFCaculated = true;
+					sofCalculated = true;
 					Stopwatch_Stop(40);
 				}
 
@@ -2069,29 +2069,29 @@ namespace Zenmetix.iRacingExtraProperties
 					{
 						Stopwatch_Start(43);
 
-						nonRelativeGapToPLayerAhead00 = 0;
+						nonRelativeGapToPlayerAhead00 = 0;
 						nonRelativeGapToPlayerColorAhead00 = "Transparent";
-						nonRelativeGapToPLayerBehind00 = 0;
+						nonRelativeGapToPlayerBehind00 = 0;
 						nonRelativeGapToPlayerColorBehind00 = "Transparent";
 						if (myPositionInClass > 1 && orderedLivePosition_MyClassList.Count >= myPositionInClass)
 						{
-							nonRelativeGapToPLayerAhead00 = leaderboardInterval[myCarIdx];
-							bool increased = Increased(("nonrelativeAheadGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
-							bool decreased = Decreased(("nonrelativeAheadGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerAhead00), gapColorRoundingDecimal), gapColorDelay);
+							nonRelativeGapToPlayerAhead00 = leaderboardInterval[myCarIdx];
+							bool increased = Increased(("nonrelativeAheadGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPlayerAhead00), gapColorRoundingDecimal), gapColorDelay);
+							bool decreased = Decreased(("nonrelativeAheadGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPlayerAhead00), gapColorRoundingDecimal), gapColorDelay);
 							nonRelativeGapToPlayerColorAhead00 = (!myPositionChanged && decreased) ? "#FF00c702" : (!myPositionInClassChanged && increased) ? "#FFB40800" : "Transparent";
 						}
 						if (myPositionInClass < opponentsClass.Count && orderedLivePosition_MyClassList.Count > myPositionInClass)
 						{
 							carBehindInClassCarIdx = orderedLivePosition_MyClassList[myPositionInClass];
-							nonRelativeGapToPLayerBehind00 = -leaderboardInterval[carBehindInClassCarIdx];
-							bool increased = Increased(("nonrelativeBehindGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerBehind00), gapColorRoundingDecimal), gapColorDelay);
-							bool decreased = Decreased(("nonrelativeBehindGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPLayerBehind00), gapColorRoundingDecimal), gapColorDelay);
+							nonRelativeGapToPlayerBehind00 = -leaderboardInterval[carBehindInClassCarIdx];
+							bool increased = Increased(("nonrelativeBehindGapToPlayerColorInc" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPlayerBehind00), gapColorRoundingDecimal), gapColorDelay);
+							bool decreased = Decreased(("nonrelativeBehindGapToPlayerColorDec" + "00"), Math.Round(Convert.ToDouble(nonRelativeGapToPlayerBehind00), gapColorRoundingDecimal), gapColorDelay);
 							nonRelativeGapToPlayerColorBehind00 = (!myPositionChanged && decreased) ? "#FF00c702" : (!myPositionInClassChanged && increased) ? "#FFB40800" : "Transparent";
 						}
 
-						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverAheadInClass_00_GapToPlayer", this.GetType(), nonRelativeGapToPLayerAhead00);
+						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverAheadInClass_00_GapToPlayer", this.GetType(), nonRelativeGapToPlayerAhead00);
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverAheadInClass_00_GapToPlayerColor", this.GetType(), nonRelativeGapToPlayerColorAhead00);
-						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayer", this.GetType(), nonRelativeGapToPLayerBehind00);
+						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayer", this.GetType(), nonRelativeGapToPlayerBehind00);
 						pluginManager.SetPropertyValue("iRacing_NonRelativeDriverBehindInClass_00_GapToPlayerColor", this.GetType(), nonRelativeGapToPlayerColorBehind00);
 
 						Stopwatch_Stop(43);
@@ -2547,7 +2547,7 @@ namespace Zenmetix.iRacingExtraProperties
 				}
 				#endregion
 				Stopwatch_Stop(0);
-				lastExecustionTime = stopwatch_List.ContainsKey(0) ? stopwatch_List[0].Last() : 0;
+				lastExecutionTime = stopwatch_List.ContainsKey(0) ? stopwatch_List[0].Last() : 0;
 			}
 		}
 	}

@@ -36,7 +36,7 @@ namespace Zenmetix.iRacingExtraProperties
         /// durations line up with its label.
         /// </summary>
         readonly Dictionary<int, List<double>> stopwatch_List = new Dictionary<int, List<double>>() { };
-        double lastExecustionTime = 0;
+        double lastExecutionTime = 0;
 
         /// <summary>
         /// Ids 0 to 49 label the timed steps for performance logging; a new timed step needs a new
@@ -201,7 +201,7 @@ namespace Zenmetix.iRacingExtraProperties
         readonly Dictionary<int, TimeSpan?> previousStintDuration = new Dictionary<int, TimeSpan?> ();
         readonly Dictionary<int, TimeSpan?> previousStintLapTimeAverage = new Dictionary<int, TimeSpan?>();
         readonly Dictionary<int, int?> previousStintLaps = new Dictionary<int, int?>();
-        readonly List<double> currentStinLaps = new List<double>();
+        readonly List<double> currentStintLaps = new List<double>();
         bool stintLapValid = true;
         bool lapChanged = false;
         Stopwatch lapChangedStopwatch = new Stopwatch();
@@ -718,7 +718,7 @@ namespace Zenmetix.iRacingExtraProperties
         /// <summary>
         /// Offset applied to sector timings when tracking starts.
         /// </summary>
-        double timeOffest = 0;
+        double timeOffset = 0;
 
 
         //Qualification Result variables
@@ -728,7 +728,7 @@ namespace Zenmetix.iRacingExtraProperties
         /// False until the field strength has been worked out, so that the calculation does not
         /// repeat once done.
         /// </summary>
-        bool soFCaculated = false;
+        bool sofCalculated = false;
 
         // frequency of the execution of methods
         readonly long every5sec = 5000 * TimeSpan.TicksPerMillisecond;

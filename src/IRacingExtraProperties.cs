@@ -120,7 +120,7 @@ namespace Zenmetix.iRacingExtraProperties
         /// The gap and lap-difference fields are nullable, so a missing opponent can be told apart
         /// from a gap of zero.
         /// </summary>
-        private double? nonRelativeGapToPLayerAhead00;
+        private double? nonRelativeGapToPlayerAhead00;
         private int nonRelativePositionInClassAhead00;
         private TimeSpan nonRelativeLastLapTimeAhead00;
         private string nonRelativeClassColorAhead00;
@@ -136,7 +136,7 @@ namespace Zenmetix.iRacingExtraProperties
         private string nonRelativeTeamNameAhead00;
         private string nonRelativeAbbrevNameAhead00;
         private string nonRelativeInitialsAhead00;
-        private double? nonRelativeGapToPLayerBehind00;
+        private double? nonRelativeGapToPlayerBehind00;
         private int nonRelativePositionInClassBehind00;
         private TimeSpan nonRelativeLastLapTimeBehind00;
         private string nonRelativeClassColorBehind00;
