@@ -943,7 +943,7 @@ namespace Zenmetix.iRacingExtraProperties
 				// It records the state of charge and deploy at the start of the new lap.
 				if (myLapDistPct < 0.02 && irOldData.Telemetry.LapDistPct > 0.98)
 				{
-					// This uses the static PluginManager type rather than the pluginManager
+					// This uses the PluginManager property that the host set, not the pluginManager
 					// parameter.
 					PluginManager.SetPropertyValue("Hybrid_LastLap_SoC", this.GetType(), HYSSoc);
 					PluginManager.SetPropertyValue("Hybrid_LastLap_Deploy", this.GetType(), HYSLapDeploy);
