@@ -147,28 +147,26 @@ namespace Zenmetix.iRacingExtraProperties {
 
                         var dataOppBehind = data.NewData.OpponentsBehindOnTrack;
                         for (int oppCntB = 0; oppCntB < data.NewData.OpponentsBehindOnTrack.Count && oppCntB < 5; oppCntB++) {
-                            if (oppCntB < 5) {
-                                var oppNoB = dataOppBehind[oppCntB].CarNumber;
-                                var carNameB = dataOppBehind[oppCntB].CarName;
-                                var iRacingRatingB = dataOppBehind[oppCntB].IRacing_IRating;
-                                var lastLapTimeB = dataOppBehind[oppCntB].LastLapTime;
-                                var posInClassB = dataOppBehind[oppCntB].PositionInClass;
-                                var relativeGapToPlayerB = dataOppBehind[oppCntB].RelativeGapToPlayer;
-                                var gapToPlayerB = dataOppBehind[oppCntB].GaptoPlayer;
-                                var nameB = dataOppBehind[oppCntB].Name;
-                                if (string.Equals(oppNo, oppNoB)) {
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_ClassColor", oppCntB), GetType(), classColor);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LicenceColor", oppCntB), GetType(), licence);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LicenceString", oppCntB), GetType(), licenceString);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_CarName", oppCntB), GetType(), carNameB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_IRating", oppCntB), GetType(), iRacingRatingB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LastLapTime", oppCntB), GetType(), lastLapTimeB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_PositionInClass", oppCntB), GetType(), posInClassB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_RelativeGapToPlayer", oppCntB), GetType(), relativeGapToPlayerB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_GapToPlayer", oppCntB), GetType(), gapToPlayerB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_CarNumber", oppCntB), GetType(), oppNoB);
-                                    pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_Name", oppCntB), GetType(), nameB);
-                                }
+                            var oppNoB = dataOppBehind[oppCntB].CarNumber;
+                            var carNameB = dataOppBehind[oppCntB].CarName;
+                            var iRacingRatingB = dataOppBehind[oppCntB].IRacing_IRating;
+                            var lastLapTimeB = dataOppBehind[oppCntB].LastLapTime;
+                            var posInClassB = dataOppBehind[oppCntB].PositionInClass;
+                            var relativeGapToPlayerB = dataOppBehind[oppCntB].RelativeGapToPlayer;
+                            var gapToPlayerB = dataOppBehind[oppCntB].GaptoPlayer;
+                            var nameB = dataOppBehind[oppCntB].Name;
+                            if (string.Equals(oppNo, oppNoB)) {
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_ClassColor", oppCntB), GetType(), classColor);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LicenceColor", oppCntB), GetType(), licence);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LicenceString", oppCntB), GetType(), licenceString);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_CarName", oppCntB), GetType(), carNameB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_IRating", oppCntB), GetType(), iRacingRatingB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_LastLapTime", oppCntB), GetType(), lastLapTimeB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_PositionInClass", oppCntB), GetType(), posInClassB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_RelativeGapToPlayer", oppCntB), GetType(), relativeGapToPlayerB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_GapToPlayer", oppCntB), GetType(), gapToPlayerB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_CarNumber", oppCntB), GetType(), oppNoB);
+                                pluginManager.SetPropertyValue(string.Format("iRacing_DriverBehind_{0:00}_Name", oppCntB), GetType(), nameB);
                             }
                         }
                     }
